@@ -364,8 +364,8 @@ namespace Vernost
             if (Criteria == 4)
             {
                 // A larger Y is lower on the field, because falling pieces move toward higher y
-                // and FieldShowConsole prints y as rows. End.Y is never less than Start.Y for
-                // moves from FieldMove.
+                // and FieldShowConsole prints y as rows. Either cell of a move can raise the
+                // level, and the move that raised it last is the result.
                 int DownLevel = 0;
                 for (int i = 0; i < N; i++)
                 {
@@ -375,6 +375,7 @@ namespace Vernost
                     {
                         valueRes = ListMove[i].TotalItems;
                         DownLevel = Downside.Y;
+                        indexRes = i;
                     }
                     if (BackSide.Y > DownLevel || (BackSide.Y == DownLevel && ListMove[i].TotalItems > valueRes))
                     {
