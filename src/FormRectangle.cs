@@ -131,7 +131,7 @@ namespace Vernost
             // DialogResult must be set before closing, because FormClosing stores ResultForm only
             // for OK.
             DialogResult = System.Windows.Forms.DialogResult.OK;
-            ActiveForm.Close();
+            Close();
         }
 
         private void FormRectangle_Paint(object sender, PaintEventArgs e)

@@ -162,7 +162,7 @@ namespace Vernost
             if (rectCloseButton.Contains(Cursor.Position))
             {
                 timer.Dispose();
-                ActiveForm.Close();
+                Close();
                 return;
             }
 
