@@ -203,20 +203,20 @@ namespace Vernost
 
             Rectangle SmallRectangle = new Rectangle(0, 0, Small.Width, Small.Height);
             Rectangle BigRectangle = new Rectangle(0, 0, Big.Width, Big.Height);
+            // Small is copied and unlocked before Big is locked, so Small and Big may be the same
+            // bitmap.
             System.Drawing.Imaging.BitmapData dataSmall = Small.LockBits(SmallRectangle, System.Drawing.Imaging.ImageLockMode.ReadWrite, Small.PixelFormat);
-            System.Drawing.Imaging.BitmapData dataBig = Big.LockBits(BigRectangle, System.Drawing.Imaging.ImageLockMode.ReadWrite, Big.PixelFormat);
-
             IntPtr SmallPointer = dataSmall.Scan0;
             int a = Math.Abs(dataSmall.Stride) * Small.Height;
             byte[] bytesSmall = new byte[a];
             Marshal.Copy(SmallPointer, bytesSmall, 0, a);
+            Small.UnlockBits(dataSmall);
 
+            System.Drawing.Imaging.BitmapData dataBig = Big.LockBits(BigRectangle, System.Drawing.Imaging.ImageLockMode.ReadWrite, Big.PixelFormat);
             IntPtr BigPointer = dataBig.Scan0;
             int c = Math.Abs(dataBig.Stride) * Big.Height;
             byte[] bytesBig = new byte[c];
             Marshal.Copy(BigPointer, bytesBig, 0, c);     
-
-            Small.UnlockBits(dataSmall);
             Big.UnlockBits(dataBig);
 
             int J = Big.Width * Big.Height;
