@@ -209,17 +209,24 @@ int PrintWindow(Window w, void *hdc, unsigned int flags)
     return ok;
 }
 
+/* The form's own top-level window: the nearest one up the tree that takes WM_PROTOCOLS (a
+   window manager's frame around it does not). */
 static Window top_level(Display *d, Window w)
 {
     Window root, parent, *children;
+    Atom *protocols = NULL;
     unsigned int count;
-    while (XQueryTree(d, w, &root, &parent, &children, &count)) {
+    int n;
+    while (!XGetWMProtocols(d, w, &protocols, &n)) {
+        if (!XQueryTree(d, w, &root, &parent, &children, &count))
+            return w;
         if (children)
             XFree(children);
         if (parent == root || !parent)
-            break;
+            return w;
         w = parent;
     }
+    XFree(protocols);
     return w;
 }
 

@@ -63,7 +63,14 @@ namespace Vernost.Tests
             Assert.Equal(new[] { new Point(x1, y1), new Point(x2, y2) }, Ui.Run(() => Game.Clicks.Take(2).Select(p => new Point(p.X / 40, p.Y / 40)).ToArray()));
 
             Ui.Run(() => { Game.Painter = g => g.Clear(Color.Black); Game.Refresh(); });
-            Assert.True(Ui.WaitFor(() => !((Timer)Ui.Field(Window, "BotTimer")).Enabled && Ui.Find<Button>(Window, "ButtonStart").Text == "Старт"));
+            Timer BotTimer = (Timer)Ui.Field(Window, "BotTimer");
+            Button Start = Ui.Find<Button>(Window, "ButtonStart");
+            Assert.True(Ui.WaitFor(() => !BotTimer.Enabled && Start.Text == "Старт"));
+            // «Стоп» останавливает работающего бота без проверки лицензии.
+            Ui.Run(() => Ui.Call(Window, "StartBot"));
+            Assert.Equal("Стоп", Ui.Run(() => Start.Text));
+            Ui.Run(() => Start.PerformClick());
+            Assert.False(Ui.Run(() => BotTimer.Enabled));
             Ini.Close(Window);
             Ini.Close(Game);
         }

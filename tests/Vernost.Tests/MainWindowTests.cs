@@ -16,6 +16,8 @@ namespace Vernost.Tests
             Keys["CountGame"] = "3"; Keys["Combo"] = "4"; Keys["Fon_mode"] = "1"; Keys["Visual_percent"] = "70";
             Keys["Visual_coordX"] = "500"; Keys["Visual_coordY"] = "600"; Keys["Visual_opacity"] = "80"; Keys["PKoff"] = "1"; Keys["TopMost"] = "1";
             MainWindow Window = Ini.ShowMainWindow(Keys);
+            // Load проверяет версию; без сети это сообщение об ошибке.
+            Assert.True(Ui.MessageShown("Не удалось проверить версию программы"));
             Ui.Run(() =>
             {
                 Assert.Equal(new Point(30, 640), Window.Location);
