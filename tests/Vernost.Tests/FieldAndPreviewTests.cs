@@ -55,10 +55,10 @@ namespace Vernost.Tests
             var Settings = Ini.Defaults();
             Settings["StartX"] = "650"; Settings["StartY"] = "150"; Settings["EndX"] = "750"; Settings["EndY"] = "250";
             Settings["Visual_percent"] = "50"; Settings["Visual_coordX"] = "100"; Settings["Visual_coordY"] = "400";
+            Settings["Visual_enable"] = "1";
+            // Предпросмотр открывается уже при запуске.
             MainWindow Window = Ini.ShowMainWindow(Settings);
             CheckBox Show = Ui.Find<CheckBox>(Window, "CheckShowGameField");
-
-            Ui.Run(() => Show.Checked = true);
             var Preview = Ui.OpenForm<FormWindowThumbnail>();
             Assert.Equal(new Rectangle(100, 400, 50, 50), Ui.Run(() => Preview.Bounds));
             Assert.True(Ui.WaitFor(() =>
