@@ -55,7 +55,7 @@ namespace Vernost
                 // The hit-test point arrives in screen coordinates, with X in the low 16 bits and
                 // Y in the high bits; after conversion to client coordinates it can be compared
                 // with ClientSize.
-                Point p = new Point(m.LParam.ToInt32() & 0xffff, m.LParam.ToInt32() >> 16);
+                Point p = new Point((short)(m.LParam.ToInt32() & 0xffff), m.LParam.ToInt32() >> 16);
                 p = PointToClient(p);
 
                 // Угловые зоны.
@@ -139,9 +139,9 @@ namespace Vernost
             if (TextMessage == "")
                 return;
 
-            Font myFont = new Font("Arial", 16);
-            SolidBrush brush = new SolidBrush(ColorText);
-            e.Graphics.DrawString(TextMessage, myFont, brush, 10, 10);
+            using (Font myFont = new Font("Arial", 16))
+            using (SolidBrush brush = new SolidBrush(ColorText))
+                e.Graphics.DrawString(TextMessage, myFont, brush, 10, 10);
         }
 
         private void FormRectangle_KeyDown(object sender, KeyEventArgs e)

@@ -49,12 +49,12 @@ namespace Vernost
             RectImagePaint = RectImage;
             WinApi.WINDOWINFO pwi = new WinApi.WINDOWINFO();
             WinApi.GetWindowInfo(WindowHandle, ref pwi);
-            Rectangle scrbnd = Screen.PrimaryScreen.Bounds;
-            // Narrows the source region so the scaled preview stops at the primary screen's right
-            // edge: on a 1920-pixel screen at X 1700, a width of 400 at 100 percent gives 2100, so
-            // the width becomes 220; at 50 percent the 200-pixel preview already fits.
-            if (StartPos.X + RectImagePaint.Width * Percent / 100 > scrbnd.Width)
-                RectImagePaint.Width = (scrbnd.Width - StartPos.X) * 100 / Percent;
+            Rectangle scrbnd = Screen.FromPoint(StartPos).Bounds;
+            // Narrows the source region so the scaled preview stops at the right edge of the screen
+            // it starts on: on a 1920-pixel screen at X 1700, a width of 400 at 100 percent gives
+            // 2100, so the width becomes 220; at 50 percent the 200-pixel preview already fits.
+            if (StartPos.X + RectImagePaint.Width * Percent / 100 > scrbnd.Right)
+                RectImagePaint.Width = (scrbnd.Right - StartPos.X) * 100 / Percent;
 
             // Only the width is clamped; the height is scaled as given.
             this.Size = new Size(RectImagePaint.Width * Percent / 100, RectImagePaint.Height * Percent / 100);
@@ -64,9 +64,10 @@ namespace Vernost
 
             // Создаем таймер, который делает окно прозрачным для событий мыши.
             TimerCallback timerCallback = new TimerCallback(TimerFunc);
-            // A due time of 0 runs the first tick at once, then every 20 ms on a pool thread
-            // rather than the UI thread.
-            timer = new System.Threading.Timer(timerCallback, 0, 0, 20);
+            // The timer starts only once it is stored, since TimerFunc disposes it; the first tick
+            // then runs at once, and every 20 ms after on a pool thread rather than the UI thread.
+            timer = new System.Threading.Timer(timerCallback, 0, Timeout.Infinite, 20);
+            timer.Change(0, 20);
         }
         public void TimerFunc(Object state)
         {
@@ -129,19 +130,18 @@ namespace Vernost
             Point pos = RectImagePaint.Location;
             Size size = RectImagePaint.Size;
             Rectangle newrect = new Rectangle(pos, size);
-            // Copies RectImagePaint from the source bitmap, stretched into the clip rectangle;
-            // when the whole form was invalidated this is the full client area, which yields the
-            // Percent scaling.
-            e.Graphics.DrawImage(img, e.ClipRectangle, newrect, GraphicsUnit.Pixel);
+            // Copies RectImagePaint from the source bitmap, stretched into the full client area,
+            // which yields the Percent scaling; a partial repaint draws only its clip of it.
+            e.Graphics.DrawImage(img, ClientRectangle, newrect, GraphicsUnit.Pixel);
             img.Dispose();
 
-            Rectangle rectClose = new Rectangle(e.ClipRectangle.Width - 12, 0, 12, 12);
-            Rectangle rectOpacity = new Rectangle(e.ClipRectangle.Width - 24, 0, 12, 12);
-            Pen penX = new Pen(new SolidBrush(Color.White), 2);
+            Rectangle rectClose = new Rectangle(ClientRectangle.Width - 12, 0, 12, 12);
+            Rectangle rectOpacity = new Rectangle(ClientRectangle.Width - 24, 0, 12, 12);
+            Pen penX = new Pen(Color.White, 2);
             e.Graphics.FillRectangle(Brushes.Red, rectClose);
             e.Graphics.FillRectangle(Brushes.White, rectOpacity);
-            e.Graphics.DrawLine(penX, e.ClipRectangle.Width - 11, 2, e.ClipRectangle.Width - 3, 9);
-            e.Graphics.DrawLine(penX, e.ClipRectangle.Width - 11, 9, e.ClipRectangle.Width - 3, 2);
+            e.Graphics.DrawLine(penX, ClientRectangle.Width - 11, 2, ClientRectangle.Width - 3, 9);
+            e.Graphics.DrawLine(penX, ClientRectangle.Width - 11, 9, ClientRectangle.Width - 3, 2);
             // Границы
             rectClose.X--;
             rectOpacity.Width--;

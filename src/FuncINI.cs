@@ -39,9 +39,9 @@ namespace Vernost
             section.Keys.AddKey("Top", TopPos.ToString());
             section.Keys.AddKey("StartX", FieldCoord.X.ToString());
             section.Keys.AddKey("StartY", FieldCoord.Y.ToString());
-            // The Width and Height of FieldCoord go under EndX and EndY unchanged.
-            section.Keys.AddKey("EndX", FieldCoord.Width.ToString());
-            section.Keys.AddKey("EndY", FieldCoord.Height.ToString());
+            // EndX and EndY hold the far corner of FieldCoord, as Save_INI writes them.
+            section.Keys.AddKey("EndX", FieldCoord.Right.ToString());
+            section.Keys.AddKey("EndY", FieldCoord.Bottom.ToString());
             section.Keys.AddKey("CountGame", CountGame.ToString());
             section.Keys.AddKey("Combo", Combo.ToString());
             section.Keys.AddKey("Fon_mode", Fon_mode.ToString());

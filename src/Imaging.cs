@@ -533,6 +533,7 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
 
     // Other pixel formats are converted to a 32bppRgb copy so the 4-byte reading below still
     // holds.
+    Bitmap Source = Img;
     if (Img.PixelFormat != PixelFormat.Format32bppRgb && Img.PixelFormat != PixelFormat.Format32bppArgb)
     {
         Img = Img.Clone(new Rectangle(new Point(), Img.Size), PixelFormat.Format32bppRgb);
@@ -550,6 +551,9 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
     Marshal.Copy(ImgPointer, bytesImg, 0, a);
 
     Img.UnlockBits(data);
+    // The converted copy is no longer needed once its bytes are read.
+    if (Img != Source)
+        Img.Dispose();
     List<Point> Points = new List<Point>();
     List<Point> resPoints = new List<Point>();
 
@@ -600,7 +604,7 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
                 {
                     // The object window starts at the seed's row and is centred horizontally on
                     // it, as the loops below show.
-                    Rectangle main_rect = new Rectangle(x, y, SizeObject.Width, SizeObject.Height);
+                    Rectangle main_rect = new Rectangle(x - SizeObject.Width / 2, y, SizeObject.Width, SizeObject.Height);
                     bool Skip = false;
                     int count = Points.Count;
                     for (int i = 0; i < count; i++)
@@ -676,7 +680,7 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
                     // The object is rejected if fewer than MinColor filters reached their minimum.
                     if (CC < MinColor) Run = false;
                     int SS = 0;
-                    for (int i = 0; i < CC; i++) SS += CountArr[i];
+                    for (int i = 0; i < l; i++) if (CountArr[i] >= ListColorMin[i]) SS += CountArr[i];
                     // MinPixel and MaxPixel are checked against SS, and a value of 0 turns off
                     // that bound.
                     if (MinPixel != 0 && SS < MinPixel) Run = false;

@@ -15,12 +15,13 @@ namespace Vernost
         {
             if (Environment.OSVersion.Version.Major >= 6)
                 SetProcessDPIAware();
-            // Exists checks a full path under the current directory, and WriteAllBytes uses a
-            // relative name that resolves to that same folder.
-            if (!System.IO.File.Exists(Environment.CurrentDirectory + @"\Octokit.dll"))
-                System.IO.File.WriteAllBytes("Octokit.dll", Properties.Resources.Octokit);
-            if (!System.IO.File.Exists(Environment.CurrentDirectory + @"\INIFileParser.dll"))
-                System.IO.File.WriteAllBytes("INIFileParser.dll", Properties.Resources.INIFileParser);
+            // The libraries are checked and written in the program's own folder, where the loader
+            // looks for them, whatever the current directory.
+            string Folder = AppDomain.CurrentDomain.BaseDirectory;
+            if (!System.IO.File.Exists(System.IO.Path.Combine(Folder, "Octokit.dll")))
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(Folder, "Octokit.dll"), Properties.Resources.Octokit);
+            if (!System.IO.File.Exists(System.IO.Path.Combine(Folder, "INIFileParser.dll")))
+                System.IO.File.WriteAllBytes(System.IO.Path.Combine(Folder, "INIFileParser.dll"), Properties.Resources.INIFileParser);
             // This reads the 32-bit registry view. A missing key or Release value shows the
             // stronger message. A low Release shows the milder one. Startup continues in every
             // case.

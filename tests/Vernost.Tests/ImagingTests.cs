@@ -78,6 +78,8 @@ namespace Vernost.Tests
             // Порог числа точек: в окне объекта не больше 36 точек цвета.
             Assert.Empty(Imaging.FindHeapColor(Image, Colors, Min, 10, 1, new Size(10, 10), new Size(20, 20), 37, 0, 0));
             Assert.Empty(Imaging.FindHeapColor(Image, Colors, new List<int> { 37 }, 10, 1, new Size(10, 10), new Size(20, 20), 0, 0, 0));
+            // Порог считает только цвета, набравшие свой минимум, а не первые по списку.
+            Assert.Equal(Found, Imaging.FindHeapColor(Image, new List<Color> { Color.Lime, Heap }, new List<int> { 10, 10 }, 10, 1, new Size(10, 10), new Size(20, 20), 20, 0, 0));
 
             Assert.Null(Imaging.FindHeapColor(null, Colors, Min, 10, 1, new Size(10, 10), new Size(20, 20), 0, 0, 0));
             Assert.Null(Imaging.FindHeapColor(Image, Colors, new List<int>(), 10, 1, new Size(10, 10), new Size(20, 20), 0, 0, 0));

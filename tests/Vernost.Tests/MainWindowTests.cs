@@ -1,6 +1,8 @@
+using System;
 using System.Linq;
 using System.Drawing;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -58,6 +60,28 @@ namespace Vernost.Tests
                 Assert.Equal(0, Ui.Find<ComboBox>(Window, "ComboCriteria").SelectedIndex);
             });
             Ini.Close(Window);
+            // Новый файл хранит дальний угол поля, как и сохранённый.
+            FuncINI.Create_INI(Ini.Path, 0, 0, new Rectangle(100, 120, 300, 240), 1, 0, 0, 100, 0, 0, 100, false, false);
+            Assert.Equal(new[] { "400", "360" }, new[] { Ini.Read()["EndX"], Ini.Read()["EndY"] });
+        }
+
+        /// <summary>Запуск из другой папки не пишет библиотеки туда: они ищутся рядом с программой.</summary>
+        [Fact]
+        public void LibrariesAreLookedForBesideTheProgram()
+        {
+            string Current = Environment.CurrentDirectory;
+            string Other = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            Ui.Run(() => { });   // окно сообщения о .NET закрывает Ui
+            try
+            {
+                Environment.CurrentDirectory = Other;
+                RuntimeHelpers.RunClassConstructor(typeof(Program).TypeHandle);
+                Assert.False(File.Exists(Path.Combine(Other, "Octokit.dll")));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = Current;
+            }
         }
     }
 }
