@@ -667,20 +667,23 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
                     }
 
                     int CC = 0;
+                    int SS = 0;
                     bool Run = true;
                     int l = CountArr.Length;
-                    // CC counts the filters that reached their own minimum in ListColorMin.
+                    // CC counts the filters that reached their own minimum in ListColorMin, and SS
+                    // adds up their pixels.
                     for (int i = 0; i < l; i++)
                     {
                         if (CountArr[i] < ListColorMin[i])
                             continue;
                         else
+                        {
                             CC++;
+                            SS += CountArr[i];
+                        }
                     }
                     // The object is rejected if fewer than MinColor filters reached their minimum.
                     if (CC < MinColor) Run = false;
-                    int SS = 0;
-                    for (int i = 0; i < l; i++) if (CountArr[i] >= ListColorMin[i]) SS += CountArr[i];
                     // MinPixel and MaxPixel are checked against SS, and a value of 0 turns off
                     // that bound.
                     if (MinPixel != 0 && SS < MinPixel) Run = false;

@@ -62,7 +62,8 @@ namespace Vernost.Tests
             Ini.Close(Window);
             // Новый файл хранит дальний угол поля, как и сохранённый.
             FuncINI.Create_INI(Ini.Path, 0, 0, new Rectangle(100, 120, 300, 240), 1, 0, 0, 100, 0, 0, 100, false, false);
-            Assert.Equal(new[] { "400", "360" }, new[] { Ini.Read()["EndX"], Ini.Read()["EndY"] });
+            var New = Ini.Read();
+            Assert.Equal(new[] { "400", "360" }, new[] { New["EndX"], New["EndY"] });
         }
 
         /// <summary>Запуск из другой папки не пишет библиотеки туда: они ищутся рядом с программой.</summary>
@@ -81,6 +82,7 @@ namespace Vernost.Tests
             finally
             {
                 Environment.CurrentDirectory = Current;
+                Directory.Delete(Other, true);
             }
         }
     }
