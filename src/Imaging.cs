@@ -29,14 +29,14 @@ namespace Vernost
             // owns and must dispose the returned bitmap.
             Bitmap MyBitmapRes;
             Graphics MyGraphics;
-            IntPtr DesktopHDC = WinApi.GetDC(hWnd);
-            if (DesktopHDC == IntPtr.Zero)
+            IntPtr WindowHDC = WinApi.GetDC(hWnd);
+            if (WindowHDC == IntPtr.Zero)
                 return null;
             // создаем контекст отрисовки
-            using (Graphics dit_dit = Graphics.FromHdc(DesktopHDC))
+            using (Graphics Graph = Graphics.FromHdc(WindowHDC))
             {
                 //создаем графическую область
-                MyBitmapRes = new Bitmap((int)dit_dit.VisibleClipBounds.Width, (int)dit_dit.VisibleClipBounds.Height);
+                MyBitmapRes = new Bitmap((int)Graph.VisibleClipBounds.Width, (int)Graph.VisibleClipBounds.Height);
                 //создаем графику
                 MyGraphics = Graphics.FromImage(MyBitmapRes);
                 //получаем дескриптор графики
@@ -47,7 +47,7 @@ namespace Vernost
                 MyGraphics.ReleaseHdc(MyHDC);
                 // The DC from GetDC is released here, after the window has been printed into the
                 // bitmap's own DC, which was released just before.
-                WinApi.ReleaseDC(hWnd, DesktopHDC);
+                WinApi.ReleaseDC(hWnd, WindowHDC);
             }
             MyGraphics.Dispose();
             return MyBitmapRes;
@@ -75,20 +75,20 @@ namespace Vernost
 
             Bitmap Result;
             Graphics Output;
-            IntPtr ScreenDC  = WinApi.GetDC(hWnd);
-            if (ScreenDC == IntPtr.Zero)
+            IntPtr WindowHDC = WinApi.GetDC(hWnd);
+            if (WindowHDC == IntPtr.Zero)
                 return null;
-            using (Graphics Graph = Graphics.FromHdc(ScreenDC))
+            using (Graphics Graph = Graphics.FromHdc(WindowHDC))
             {
                 // The full window is captured first in 32bppArgb, so the crop below keeps the
                 // 4-byte pixel layout that the analysis methods need.
                 Result = new Bitmap((int)Graph.VisibleClipBounds.Width, (int)Graph.VisibleClipBounds.Height, PixelFormat.Format32bppArgb);
                 Output = Graphics.FromImage(Result);
-                IntPtr YourImageDC = Output.GetHdc();
-                WinApi.PrintWindow(hWnd, YourImageDC, 0x3);
+                IntPtr MyHDC = Output.GetHdc();
+                WinApi.PrintWindow(hWnd, MyHDC, 0x3);
 
-                Output.ReleaseHdc(YourImageDC);
-                WinApi.ReleaseDC(hWnd, ScreenDC);
+                Output.ReleaseHdc(MyHDC);
+                WinApi.ReleaseDC(hWnd, WindowHDC);
             }
             Output.Dispose();
             // Cropping makes a separate bitmap, so the full capture can be disposed straight away.
@@ -349,7 +349,7 @@ namespace Vernost
                             if (location.X > (Find1Pixel % BW))
                             {
                                 location.X = location.X - BW;
-                                location.Y = (int)Find1Pixel / BW;
+                                location.Y = Find1Pixel / BW;
                             }
                             bool bool_Add = true;
                             int count_FullList = FullList.Count;
@@ -364,10 +364,10 @@ namespace Vernost
                                     // The stored result is replaced only when the new accuracy is
                                     // strictly higher. For example, 72 matches out of 80
                                     // non-background pixels rounds to 90.
-                                    if (Math.Round(count_accept * 100d / (S - count_Small)) > (double)coord.Accuracy)
+                                    if (Math.Round(count_accept * 100d / (S - count_Small)) > coord.Accuracy)
                                     {
                                         coord.Location = location;
-                                        coord.FirstPixel = new Point(Find1Pixel % Big.Width, (int)(Find1Pixel / Big.Width));
+                                        coord.FirstPixel = new Point(Find1Pixel % Big.Width, Find1Pixel / Big.Width);
                                         coord.Accuracy = (int)Math.Round(count_accept * 100d / (S - count_Small));
                                         FullList[i] = coord;
                                     }
@@ -382,7 +382,7 @@ namespace Vernost
                                 FullList.Add(new Coordinates
                                 {
                                     Location = location,
-                                    FirstPixel = new Point(Find1Pixel % Big.Width, (int)(Find1Pixel / Big.Width)),
+                                    FirstPixel = new Point(Find1Pixel % Big.Width, Find1Pixel / Big.Width),
                                     Accuracy = (int)Math.Round(count_accept * 100d / (S - count_Small))
                                 });
                             }
@@ -564,7 +564,7 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
     int count_img = w * h;
 
     for (int i = 0; i < count_img; i++)
-        Colors[(i % w), (int)(i / w)] = bytesImg[(i * 4) + 2] + (bytesImg[(i * 4) + 1] << 8) + (bytesImg[(i * 4)] << 16);
+        Colors[(i % w), i / w] = bytesImg[(i * 4) + 2] + (bytesImg[(i * 4) + 1] << 8) + (bytesImg[(i * 4)] << 16);
 
     List<ColorMinMax> ListFilters = new List<ColorMinMax>();
     // Deviation is a percentage of 255 applied equally to each channel. For example, Deviation 20
@@ -752,13 +752,13 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
         int h = FirstImage.Height;
         int areaSquare = Area.Width * Area.Height;
 
-        Rectangle SmallRectangle = new Rectangle(0, 0, w, h);
+        Rectangle ImgRectangle = new Rectangle(0, 0, w, h);
         // Both frames are cloned to 32bppArgb so their byte layouts match whatever their source
         // format; the inputs are not locked or changed.
-        Bitmap fImg = FirstImage.Clone(SmallRectangle, PixelFormat.Format32bppArgb);
-        Bitmap sImg = SecondImage.Clone(SmallRectangle, PixelFormat.Format32bppArgb);
+        Bitmap fImg = FirstImage.Clone(ImgRectangle, PixelFormat.Format32bppArgb);
+        Bitmap sImg = SecondImage.Clone(ImgRectangle, PixelFormat.Format32bppArgb);
 
-        System.Drawing.Imaging.BitmapData fdata = fImg.LockBits(SmallRectangle, System.Drawing.Imaging.ImageLockMode.ReadWrite, fImg.PixelFormat);
+        System.Drawing.Imaging.BitmapData fdata = fImg.LockBits(ImgRectangle, System.Drawing.Imaging.ImageLockMode.ReadWrite, fImg.PixelFormat);
 
         IntPtr fImgPointer = fdata.Scan0;
         int fn = Math.Abs(fdata.Stride) * h;
@@ -767,7 +767,7 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
 
         fImg.UnlockBits(fdata);
 
-        System.Drawing.Imaging.BitmapData sdata = sImg.LockBits(SmallRectangle, System.Drawing.Imaging.ImageLockMode.ReadWrite, sImg.PixelFormat);
+        System.Drawing.Imaging.BitmapData sdata = sImg.LockBits(ImgRectangle, System.Drawing.Imaging.ImageLockMode.ReadWrite, sImg.PixelFormat);
 
         IntPtr sImgPointer = sdata.Scan0;
         int sn = Math.Abs(sdata.Stride) * h;
@@ -782,7 +782,7 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
         List<Rectangle> DynamicAreas = new List<Rectangle>();
         // This is the largest number of exactly equal pixels a window may contain. For example, a
         // 10x10 area with Accuracy 80 gives 100 - 80 = 20.
-        int minDifferentSquare = areaSquare - ((areaSquare * Accuracy) / 100);
+        int maxEqualSquare = areaSquare - ((areaSquare * Accuracy) / 100);
         int rW = Area.Width;
         int rH = Area.Height;
         bool breakAll = false;
@@ -802,7 +802,7 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
                 if (sImgBytes[(index * 4) + 2] >= fbr && sImgBytes[(index * 4) + 2] <= fbre && sImgBytes[(index * 4) + 1] >= fbg && sImgBytes[(index * 4) + 1] <= fbge && sImgBytes[(index * 4)] >= fbb && sImgBytes[(index * 4)] <= fbbe)
                     continue;
 
-                int currentDifferentSquare = 0;
+                int currentEqualSquare = 0;
                 bool skip = false;
                 // Windows that intersect an already accepted area are skipped, so the results
                 // never overlap.
@@ -815,11 +815,11 @@ public static List<Point> FindHeapColor(Bitmap Img, List<Color> ListColor, List<
                     {
                         int rIndex = ((y + rY) * w) + x + rX;
                         // This comparison is exact, not tolerant. The window is rejected as soon
-                        // as its count of equal pixels goes above minDifferentSquare.
+                        // as its count of equal pixels goes above maxEqualSquare.
                         if (fImgBytes[(rIndex * 4) + 2] == sImgBytes[(rIndex * 4) + 2] && fImgBytes[(rIndex * 4) + 1] == sImgBytes[(rIndex * 4) + 1] && fImgBytes[(rIndex * 4)] == sImgBytes[(rIndex * 4)])
                         {
-                            currentDifferentSquare++;
-                            if (currentDifferentSquare > minDifferentSquare)
+                            currentEqualSquare++;
+                            if (currentEqualSquare > maxEqualSquare)
                             {
                                 skip = true;
                                 break;
