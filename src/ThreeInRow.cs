@@ -95,8 +95,7 @@ namespace Vernost
                             {
                                 for (int idx = 0; idx < MC0.Count; idx++)
                                 {
-                                    int VMC0 = MC0[idx].Length;
-                                    for (int i = 0; i < VMC0; i++)
+                                    for (int i = 0; i < MC0[idx].Length; i++)
                                     {
                                         MatchCoordinates.Add(MC0[idx].Index + i);
                                         First0.Add(MC0[idx].Index + i);
@@ -116,15 +115,14 @@ namespace Vernost
                             {
                                 for (int idx = 0; idx < MC1.Count; idx++)
                                 {
-                                    int VMC1 = MC1[idx].Length;
-                                    for (int i = 0; i < VMC1; i++)
+                                    for (int i = 0; i < MC1[idx].Length; i++)
                                     {
                                         int A = MC1[idx].Index + i;         //координаты считаются в транспонированном поле, поэтому пересчитываем
                                         // This maps an S1 index to the S0 index of the same cell,
                                         // so both directions share one coordinate space. For a 5×4
                                         // field, cell (2, 1) is A = 1·6 + 2 = 8 in S1, and B = 8/6
                                         // + (8%6)·5 = 11 = 2·5 + 1 in S0.
-                                        int B = (int)(A / (X + 2)) + A % (X + 2) * (Y + 2);
+                                        int B = A / (X + 2) + A % (X + 2) * (Y + 2);
                                         MatchCoordinates.Add(B);
                                         MatchCoordHorisont.Add(B);
                                     }
@@ -155,9 +153,9 @@ namespace Vernost
                                     // This strips the separator spaces by subtracting one for each
                                     // earlier line. S0 index 11 becomes 9, which with j = 4 gives
                                     // Point(2, 1).
-                                    CoordCell -= (int)(Math.Floor(CoordCell / (double)(j + 1)) * 1);
-                                    Point NextCellList = new Point((int)Math.Floor(CoordCell / (double)j), CoordCell % j);
-                                    if (!CellList.Contains(NextCellList)) CellList.Add(NextCellList);
+                                    CoordCell -= CoordCell / (j + 1);
+                                    Point NextCell = new Point(CoordCell / j, CoordCell % j);
+                                    if (!CellList.Contains(NextCell)) CellList.Add(NextCell);
                                 }
                             }
                             // A cell in both a horizontal and a vertical line was counted twice.
@@ -206,8 +204,7 @@ namespace Vernost
                             {
                                 for (int idx = 0; idx < MC0.Count; idx++)
                                 {
-                                    int VMC0 = MC0[idx].Length;
-                                    for (int i = 0; i < VMC0; i++)
+                                    for (int i = 0; i < MC0[idx].Length; i++)
                                     {
                                         MatchCoordinates.Add(MC0[idx].Index + i);
                                         First0.Add(MC0[idx].Index + i);
@@ -227,11 +224,10 @@ namespace Vernost
                             {
                                 for (int idx = 0; idx < MC1.Count; idx++)
                                 {
-                                    int VMC1 = MC1[idx].Length;
-                                    for (int i = 0; i < VMC1; i++)
+                                    for (int i = 0; i < MC1[idx].Length; i++)
                                     {
                                         int A = MC1[idx].Index + i;         //координаты считаются в транспонированном поле, поэтому пересчитываем
-                                        int B = (int)(A / (X + 2)) + A % (X + 2) * (Y + 2);
+                                        int B = A / (X + 2) + A % (X + 2) * (Y + 2);
                                         MatchCoordinates.Add(B);
                                         MatchCoordHorisont.Add(B);
                                     }
@@ -255,9 +251,9 @@ namespace Vernost
                                 {
                                     int j = (Y + 1);
                                     int CoordCell = MatchCoordinates[idx];
-                                    CoordCell -= (int)(Math.Floor(CoordCell / (double)(j + 1)) * 1);
-                                    Point NextCellList = new Point((int)Math.Floor(CoordCell / (double)j), CoordCell % j);
-                                    if (!CellList.Contains(NextCellList)) CellList.Add(NextCellList);
+                                    CoordCell -= CoordCell / (j + 1);
+                                    Point NextCell = new Point(CoordCell / j, CoordCell % j);
+                                    if (!CellList.Contains(NextCell)) CellList.Add(NextCell);
                                 }
                             }
                             // This is the same test as in the first pass, since Intersect is empty
@@ -290,7 +286,7 @@ namespace Vernost
         /// <para>4.Самый нижний ход</para>
         /// </summary>
         /// <returns></returns>
-        public static Nullable <Move> FindBestMove(List<Move> ListMove, int Criteria, char? Item = null)
+        public static Move? FindBestMove(List<Move> ListMove, int Criteria, char? Item = null)
         {
             // This returns null for an empty list, for criterion 2 without Item, and when
             // criterion 2 or 3 finds no move. Comparisons are strict, so ties keep the earliest
@@ -369,18 +365,16 @@ namespace Vernost
                 int DownLevel = 0;
                 for (int i = 0; i < N; i++)
                 {
-                    Point Downside = ListMove[i].Start;
-                    Point BackSide = ListMove[i].End;
-                    if (Downside.Y > DownLevel || (Downside.Y == DownLevel && ListMove[i].TotalItems > valueRes))
+                    if (ListMove[i].Start.Y > DownLevel || (ListMove[i].Start.Y == DownLevel && ListMove[i].TotalItems > valueRes))
                     {
                         valueRes = ListMove[i].TotalItems;
-                        DownLevel = Downside.Y;
+                        DownLevel = ListMove[i].Start.Y;
                         indexRes = i;
                     }
-                    if (BackSide.Y > DownLevel || (BackSide.Y == DownLevel && ListMove[i].TotalItems > valueRes))
+                    if (ListMove[i].End.Y > DownLevel || (ListMove[i].End.Y == DownLevel && ListMove[i].TotalItems > valueRes))
                     {
                         valueRes = ListMove[i].TotalItems;
-                        DownLevel = BackSide.Y;
+                        DownLevel = ListMove[i].End.Y;
                         indexRes = i;
                     }
                 }
@@ -416,7 +410,7 @@ namespace Vernost
                 SB[PositionH[i]] = '!';
             // B is the length of one x line. Inside each stretch between '*' cells, pieces drop
             // toward higher y.
-            string StrNew = OffsetItems(SB.ToString(), NewField.GetUpperBound(1) + 1).Replace(" ", "");
+            string StrNew = OffsetItems(SB.ToString(), B).Replace(" ", "");
             for (int x = 0; x < A; x++)
                 for (int y = 0; y < B; y++)
                     NewField[x, y] = StrNew[x * B + y];
@@ -439,8 +433,7 @@ namespace Vernost
             // them, while '*' cells stay put. For example, "ab!c*!d" becomes "!abc*!d". Holes come
             // out as '?' so they never match again, and each line is followed by a space.
             string Result = "";
-            string _tmp0 = Str.Replace(" ", "");
-            MatchCollection MC0 = Regex.Matches(_tmp0, ".{" + Len.ToString() + "}");
+            MatchCollection MC0 = Regex.Matches(Str.Replace(" ", ""), ".{" + Len.ToString() + "}");
             if (MC0.Count > 0)
             {
                 foreach (Match Match0 in MC0)
@@ -449,14 +442,14 @@ namespace Vernost
                     // Each round consumes a non-'*' stretch, a '*' run, or both, so the loop ends.
                     while (StringFromGroup.Length > 0)
                     {
-                        Match IsBlank = Regex.Match(StringFromGroup, @"^[^*]+");
-                        if (IsBlank.Success)
+                        Match IsNotStar = Regex.Match(StringFromGroup, @"^[^*]+");
+                        if (IsNotStar.Success)
                         {
-                            StringFromGroup = StringFromGroup.Remove(0, IsBlank.Length);
-                            int N = Regex.Matches(IsBlank.Value, @"\!").Count;      //кол-во спец.символов в строке
+                            StringFromGroup = StringFromGroup.Remove(0, IsNotStar.Length);
+                            int N = Regex.Matches(IsNotStar.Value, @"\!").Count;      //кол-во спец.символов в строке
                             for (int i = 0; i < N; i++)                             //добавляем спец.символы в начало строки
                                 Result += "!";
-                            MatchCollection MC1 = Regex.Matches(IsBlank.Value, "[^!]");     //строка без спец.символов
+                            MatchCollection MC1 = Regex.Matches(IsNotStar.Value, "[^!]");     //строка без спец.символов
                             if (MC1.Count>0) 
                             { 
                                 foreach(Match Match1 in MC1)
