@@ -49,12 +49,12 @@ namespace Vernost
             RectImagePaint = RectImage;
             WinApi.WINDOWINFO pwi = new WinApi.WINDOWINFO();
             WinApi.GetWindowInfo(WindowHandle, ref pwi);
-            Rectangle scrbnd = Screen.FromPoint(StartPos).Bounds;
+            Rectangle ScreenBounds = Screen.FromPoint(StartPos).Bounds;
             // Narrows the source region so the scaled preview stops at the right edge of the screen
             // it starts on: on a 1920-pixel screen at X 1700, a width of 400 at 100 percent gives
             // 2100, so the width becomes 220; at 50 percent the 200-pixel preview already fits.
-            if (StartPos.X + RectImagePaint.Width * Percent / 100 > scrbnd.Right)
-                RectImagePaint.Width = (scrbnd.Right - StartPos.X) * 100 / Percent;
+            if (StartPos.X + RectImagePaint.Width * Percent / 100 > ScreenBounds.Right)
+                RectImagePaint.Width = (ScreenBounds.Right - StartPos.X) * 100 / Percent;
 
             // Only the width is clamped; the height is scaled as given.
             this.Size = new Size(RectImagePaint.Width * Percent / 100, RectImagePaint.Height * Percent / 100);
@@ -80,14 +80,14 @@ namespace Vernost
             }
             else
             {
-                byte Opacity;
+                byte Alpha;
                 uint flg;
                 uint key;
 
-                WinApi.GetLayeredWindowAttributes(HandleForm, out key, out Opacity, out flg);
+                WinApi.GetLayeredWindowAttributes(HandleForm, out key, out Alpha, out flg);
                 // With LWA_ALPHA set and alpha 0 the form is invisible, so the tick skips both the
                 // repaint and the style switching.
-                if (flg == LWA_ALPHA && Opacity == 0) // If FormThumbnail == Transparent
+                if (flg == LWA_ALPHA && Alpha == 0) // If FormThumbnail == Transparent
                     return;
                 // Invalidating the whole client every tick keeps the preview live, since Paint
                 // recaptures the source window each time.
@@ -95,11 +95,11 @@ namespace Vernost
                 WinApi.GetWindowRect(HandleForm, out WinApi.Rect FormPosition);
                 // The squares are tested in screen coordinates against the cursor: first the close
                 // square at the right edge, then the one 12 pixels to its left.
-                Rectangle rectCloseButton = new Rectangle(FormPosition.Right - (int)(12), FormPosition.Top, 12, 12);
+                Rectangle rectCloseButton = new Rectangle(FormPosition.Right - 12, FormPosition.Top, 12, 12);
                 bool FlagCursorInRectButton = rectCloseButton.Contains(Cursor.Position);
                 if (!FlagCursorInRectButton)
                 {
-                    rectCloseButton = new Rectangle(FormPosition.Right - (int)(24), FormPosition.Top, 12, 12);
+                    rectCloseButton = new Rectangle(FormPosition.Right - 24, FormPosition.Top, 12, 12);
                     FlagCursorInRectButton = rectCloseButton.Contains(Cursor.Position);
                 }
 
@@ -127,12 +127,9 @@ namespace Vernost
 
             if (img == null)
                 return;
-            Point pos = RectImagePaint.Location;
-            Size size = RectImagePaint.Size;
-            Rectangle newrect = new Rectangle(pos, size);
             // Copies RectImagePaint from the source bitmap, stretched into the full client area,
             // which yields the Percent scaling; a partial repaint draws only its clip of it.
-            e.Graphics.DrawImage(img, ClientRectangle, newrect, GraphicsUnit.Pixel);
+            e.Graphics.DrawImage(img, ClientRectangle, RectImagePaint, GraphicsUnit.Pixel);
             img.Dispose();
 
             Rectangle rectClose = new Rectangle(ClientRectangle.Width - 12, 0, 12, 12);
@@ -155,7 +152,7 @@ namespace Vernost
         private void FormWindowThumbnail_MouseDown(object sender, MouseEventArgs e)
         {
             WinApi.GetWindowRect(HandleForm, out WinApi.Rect FormPosition);
-            Rectangle rectCloseButton = new Rectangle(FormPosition.Right - (int)(12), FormPosition.Top, 12, 12);
+            Rectangle rectCloseButton = new Rectangle(FormPosition.Right - 12, FormPosition.Top, 12, 12);
 
             // Only the close square acts here; any other press becomes a window drag through
             // HTCAPTION.
@@ -167,7 +164,7 @@ namespace Vernost
             }
 
             this.Capture = false;
-            Message handlerMessage = Message.Create(this.Handle, 0xA1, (IntPtr)HTCAPTION, (IntPtr)0);
+            Message handlerMessage = Message.Create(this.Handle, 0xA1, (IntPtr)HTCAPTION, IntPtr.Zero);
             WndProc(ref handlerMessage);
         }
     }
